@@ -18,7 +18,7 @@ public class SDKConfigSO : ScriptableObject
     
     
     [Header("资源模式")]
-    public HotUpdate.RUN_MODE runMode;
+    public UGUIStartGame.RUN_MODE runMode;
     [Header("马甲版本")]
     public MaJiaVersion maJiaVersion;
     

@@ -1,0 +1,7 @@
+/// <summary>
+/// 马甲版本
+/// </summary>
+public enum MaJiaVersion
+{
+    XRTX,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 渠道
+/// </summary>
+public enum QuDaoType
+{
+    Default,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// 游戏特殊版本
+/// </summary>
+public enum SpecialVersion
+{
+    Default,
+}
