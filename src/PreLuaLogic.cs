@@ -47,9 +47,9 @@ public class PreLuaLogic : MonoBehaviour
         UIEventListener.Get(_tipCloseBtn).SetOnClick(() =>
         {
             Debug.Log("同意协议，直接删除自己这些东西了..");
-            // The game is started before the panel is hidden; this handler never writes the
-            // AgreeCheck key, so storing consent must happen elsewhere or the panel returns on the
-            // next launch.
+            // Consent is stored so the next launch skips the panel; the game is started before the
+            // panel is hidden.
+            PlayerPrefs.SetInt(AgreeCheck, 1);
             GameStart.Instance.StartGame();
             _tipForAgreement.SetActive(false);
         });
