@@ -22,12 +22,13 @@ public class ProcessDeepLinkMngr : MonoBehaviour
            {
                // Cold start and Application.absoluteURL not null so process Deep Link.
                Debug.Log("AbsoluteURL: " + Application.absoluteURL);
+               onDeepLinkActivated(Application.absoluteURL);
            }
            // Initialize DeepLink Manager global variable.
            else
            {
-               // On a cold start without a launch URL the field holds the marker "[None]"; with a
-               // launch URL it is only logged and the field stays unset.
+               // On a cold start without a launch URL the field holds the marker "[None]"; a launch
+               // URL is kept in it above.
                deeplinkURL = "[None]";
            }
            //告诉unity不要立即销毁这个单例

@@ -90,14 +90,12 @@ public class UGUIStartGame : MonoBehaviour
 
         string IRemoteServices.GetRemoteMainURL(string fileName)
         {
-            // The main URL uses the fallback host and the fallback URL uses the default host; the
-            // constructor arguments are crossed.
-            return $"{_fallbackHostServer}/{fileName}";
+            return $"{_defaultHostServer}/{fileName}";
         }
 
         string IRemoteServices.GetRemoteFallbackURL(string fileName)
         {
-            return $"{_defaultHostServer}/{fileName}";
+            return $"{_fallbackHostServer}/{fileName}";
         }
     }
 }
