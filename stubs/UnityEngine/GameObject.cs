@@ -42,9 +42,7 @@ namespace UnityEngine
         internal virtual void OnDestroyed() => destroyed = true;
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
         private bool _awoken, _started;
         internal readonly CancellationTokenSource destroyCancellation = new CancellationTokenSource();
@@ -132,15 +130,15 @@ namespace UnityEngine
     {
         private static readonly List<(int frame, Action action)> _queue = new List<(int, Action)>();
 
-        public static int frameCount { get; private set; }
+        private static int _frame;
 
-        internal static void Later(int frames, Action action) => _queue.Add((frameCount + frames, action));
+        internal static void Later(int frames, Action action) => _queue.Add((_frame + frames, action));
 
         public static void RunFrame()
         {
-            frameCount++;
-            var due = _queue.FindAll(q => q.frame <= frameCount);
-            _queue.RemoveAll(q => q.frame <= frameCount);
+            _frame++;
+            var due = _queue.FindAll(q => q.frame <= _frame);
+            _queue.RemoveAll(q => q.frame <= _frame);
             foreach (var item in due) item.action();
         }
     }
