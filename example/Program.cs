@@ -49,13 +49,13 @@ public class BootScene
     /// <summary>Clicks a shown button through the event system's handler.</summary>
     public void Click(string name)
     {
-        if (_objects.TryGetValue(name, out var go) && go.activeInHierarchy && go.GetComponent<IPointerClickHandler>() != null)
-            go.GetComponent<IPointerClickHandler>().OnPointerClick(new PointerEventData());
+        if (_objects.TryGetValue(name, out var go) && go.activeInHierarchy && go.GetComponent<IPointerClickHandler>() is IPointerClickHandler handler)
+            handler.OnPointerClick(new PointerEventData());
         else
             Console.WriteLine("no shown button: " + name);
     }
 
-    public void Frames(int count)
+    public static void Frames(int count)
     {
         for (int i = 0; i < count; i++) EngineLoop.RunFrame();
     }
@@ -87,7 +87,7 @@ public static class Program
         Application.quitting += () => quit = true;
         if (args.Length > 0) Application.absoluteURL = args[0];
         var scene = new BootScene();
-        scene.Frames(5);
+        BootScene.Frames(5);
         Console.WriteLine(scene.Describe());
         string line;
         while (!quit && (line = Console.ReadLine()) != null)
@@ -95,7 +95,7 @@ public static class Program
             Console.WriteLine("> " + line);
             if (line.StartsWith("deeplink ")) Application.OpenDeepLink(line.Substring("deeplink ".Length).Trim());
             else scene.Click(line.Trim());
-            scene.Frames(5);
+            BootScene.Frames(5);
             Console.WriteLine(scene.Describe());
         }
         if (quit) Console.WriteLine("quit");

@@ -13,11 +13,11 @@ public class BootTests
     {
         PlayerPrefs.DeleteAll();
         BootScene scene = null;
-        string before = Engine.Capture(() => { scene = new BootScene(); scene.Frames(5); });
+        string before = Engine.Capture(() => { scene = new BootScene(); BootScene.Frames(5); });
         Assert.True(scene["consent"].activeInHierarchy);
         Assert.DoesNotContain(LuaMain, before);
 
-        string after = Engine.Capture(() => { scene.Click("agree"); scene.Frames(5); });
+        string after = Engine.Capture(() => { scene.Click("agree"); BootScene.Frames(5); });
         Assert.Equal(1, PlayerPrefs.GetInt("XRTX_AgreeCheck"));
         Assert.False(scene["consent"].activeInHierarchy);
         Assert.Contains(LuaMain, after);
@@ -28,7 +28,7 @@ public class BootTests
     {
         PlayerPrefs.SetInt("XRTX_AgreeCheck", 1);
         BootScene scene = null;
-        string log = Engine.Capture(() => { scene = new BootScene(); scene.Frames(5); });
+        string log = Engine.Capture(() => { scene = new BootScene(); BootScene.Frames(5); });
         Assert.False(scene["consent"].activeInHierarchy);
         Assert.Contains(LuaMain, log);
     }

@@ -20,17 +20,12 @@ public static class Engine
         return log.ToString();
     }
 
-    public static void Frames(int count)
-    {
-        for (int i = 0; i < count; i++) EngineLoop.RunFrame();
-    }
-
     /// <summary>A fresh default package, initialized offline.</summary>
     public static void InitPackage()
     {
         ResManager.Instance.ResetPackage();
         ResManager.Instance.DefaultPackage.InitializeAsync(new OfflinePlayModeParameters());
-        Frames(1);
+        BootScene.Frames(1);
     }
 
     /// <summary>Writes a file under the project's Library/tests and returns its project path.</summary>

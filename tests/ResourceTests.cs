@@ -19,7 +19,7 @@ public class ResourceTests
         string log = Engine.Capture(() =>
         {
             new GameObject("start").AddComponent<UGUIStartGame>().runMode = mode;
-            Engine.Frames(3);
+            BootScene.Frames(3);
         });
         bool build = mode == UGUIStartGame.RUN_MODE.Build;
         Assert.Equal(build, log.Contains("错误的选项"));
@@ -34,9 +34,9 @@ public class ResourceTests
         {
             var go = new GameObject("start");
             go.AddComponent<UGUIStartGame>().runMode = UGUIStartGame.RUN_MODE.Develope;
-            Engine.Frames(1);
+            BootScene.Frames(1);
             Object.Destroy(go);
-            Engine.Frames(3);
+            BootScene.Frames(3);
         });
         Assert.DoesNotContain("Lua", log);
         Assert.DoesNotContain("Error", log);
@@ -49,7 +49,7 @@ public class ResourceTests
         string path = Engine.Write("auto.txt", "hello");
         var res = ResManager.Instance;
         var load = res.LoadAsync_AutoRelease<TextAsset>(path, CancellationToken.None);
-        Engine.Frames(1);
+        BootScene.Frames(1);
         Assert.Equal("hello", (await load).text);
 
         var got = new List<string>();
@@ -62,7 +62,7 @@ public class ResourceTests
         res.LoadAsyncWithCallback_AutoRelease<TextAsset>(path, t => got.Add("pending " + t.text), CancellationToken.None);
         cancelled.Cancel();
         Assert.Single(got);
-        Engine.Frames(1);
+        BootScene.Frames(1);
         Assert.Equal(new[] { "hello", "pending hello" }, got);
 
         res.ReleaseRes(path);
@@ -82,7 +82,7 @@ public class ResourceTests
 
         var handles = new[] { res.LoadConfigAsync_ManualRelease(path), res.LoadAsync_ManualRelease_ForLua(path), res.LoadAsync_ManualRelease<Material>(path) };
         Assert.All(handles, h => Assert.False(h.IsDone));
-        Engine.Frames(1);
+        BootScene.Frames(1);
         Assert.Equal("config", ((TextAsset)handles[0].AssetObject).text);
         Assert.IsType<Material>(handles[2].AssetObject);
 
@@ -100,20 +100,20 @@ public class ResourceTests
         var progress = new List<float>();
         int finished = 0;
         res.LoadScene("Assets/First.unity", LoadSceneMode.Single, true, progress.Add, () => finished++).Forget();
-        Engine.Frames(3);
+        BootScene.Frames(3);
         Assert.Equal(new[] { 0f, 0.5f }, progress);
         Assert.Equal(1, finished);
 
         res.LoadSceneWithCallback("Extra.unity", () => finished++, LoadSceneMode.Additive);
-        Engine.Frames(3);
+        BootScene.Frames(3);
         Assert.Equal(new[] { "Assets/First.unity", "Assets/Extra.unity" }, SceneManager.OpenScenes);
         Assert.Equal(2, finished);
         res.UnloadScene("Assets/Extra.unity");
-        Engine.Frames(1);
+        BootScene.Frames(1);
         Assert.Equal(new[] { "Assets/First.unity" }, SceneManager.OpenScenes);
 
         res.LoadScene("Main.unity", LoadSceneMode.Single, true).Forget();
-        Engine.Frames(3);
+        BootScene.Frames(3);
         Assert.Equal(new[] { "Assets/Main.unity" }, SceneManager.OpenScenes);
     }
 
@@ -139,7 +139,7 @@ public class ResourceTests
         GrayCtrl._grayMat = null;
         var original = new Material();
         var first = Graphic("first", original).AddComponent<GrayCtrl>();
-        Engine.Frames(1);
+        BootScene.Frames(1);
         var gray = GrayCtrl._grayMat;
         Assert.Equal("UI_Default_Gray", gray.name);
         first.SetGrayEnable(true);
@@ -148,7 +148,7 @@ public class ResourceTests
         Assert.Same(original, first.GetComponent<Graphic>().material);
 
         var second = Graphic("second", original).AddComponent<GrayCtrl>();
-        Engine.Frames(1);
+        BootScene.Frames(1);
         Assert.Same(gray, GrayCtrl._grayMat);
         second.gameObject.SetActive(false);
         second.SetGrayEnable(true);
