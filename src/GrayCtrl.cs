@@ -27,9 +27,9 @@ public class GrayCtrl : MonoBehaviour
 
     private void StartDownload()
     {
-        _handler = ResManager.Instance.LoadAsync_ManualRelease<UnityEngine.Material>(ResDefine.Material + "/UI_Default_Gray.mat");
-        // The callback refreshes only the instance that started the load; others pick the material
-        // up on their next OnEnable or SetGrayEnable.
+        if (_handler == null)
+            _handler = ResManager.Instance.LoadAsync_ManualRelease<UnityEngine.Material>(ResDefine.Material + "/UI_Default_Gray.mat");
+        // The load is shared: each instance made while it runs adds its own refresh to it.
         _handler.Completed += (asset =>
         {
             _grayMat = asset.AssetObject as UnityEngine.Material;

@@ -27,10 +27,10 @@ public class UGUIStartGame : MonoBehaviour
 
     private async UniTask Init()
     {
-        await InitPackage(this.GetCancellationTokenOnDestroy());
+        // Lua starts only after the package has been initialized, and not after a failed init.
+        if (!await InitPackage(this.GetCancellationTokenOnDestroy()))
+            return;
         
-        // Lua starts only after the package has been initialized; the result of InitPackage is not
-        // checked, so Lua also starts after a failed init.
         luaSvrManagerNew.Instance.initialize();
     }
 
@@ -53,14 +53,18 @@ public class UGUIStartGame : MonoBehaviour
                 editorParameters.SimulateManifestFilePath = packageRoot;
                 // Editor mode builds a simulated manifest first and can be cancelled when this
                 // object is destroyed.
-                await package.InitializeAsync(editorParameters).ToUniTask().AttachExternalCancellation(_token);
+                var editorOperation = package.InitializeAsync(editorParameters);
+                await editorOperation.ToUniTask().AttachExternalCancellation(_token);
+                result = editorOperation.Status == EOperationStatus.Succeed;
                 break;
             //stream本地读取
             case RUN_MODE.Local:
                 var offlinePlayMode = new OfflinePlayModeParameters();
                 // Offline mode reads StreamingAssets only and is not tied to the cancellation
                 // token.
-                await package.InitializeAsync(offlinePlayMode);
+                var offlineOperation = package.InitializeAsync(offlinePlayMode);
+                await offlineOperation;
+                result = offlineOperation.Status == EOperationStatus.Succeed;
                 break;
             
             default:

@@ -23,8 +23,9 @@ public class ResourceTests
         });
         bool build = mode == UGUIStartGame.RUN_MODE.Build;
         Assert.Equal(build, log.Contains("错误的选项"));
-        // Build initializes nothing, so the Lua started after it finds no main to read.
-        Assert.Contains(build ? "module 'main' not found" : "main.lua: Lua started", log);
+        // Build initializes nothing, so Lua does not start.
+        Assert.Equal(!build, log.Contains("Lua"));
+        Assert.Equal(!build, log.Contains("main.lua: Lua started"));
     }
 
     [Fact]

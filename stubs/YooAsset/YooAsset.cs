@@ -70,8 +70,11 @@ namespace YooAsset
             var operation = new InitializationOperation();
             EngineLoop.Later(1, () =>
             {
-                _root = (parameters as EditorSimulateModeParameters)?.SimulateManifestFilePath ?? Application.projectPath;
-                operation.Finish();
+                string root = (parameters as EditorSimulateModeParameters)?.SimulateManifestFilePath ?? Application.projectPath;
+                bool found = Directory.Exists(root);
+                if (found) _root = root;
+                else Debug.LogError("Package root not found: " + root);
+                operation.Finish(found ? EOperationStatus.Succeed : EOperationStatus.Failed);
             });
             return operation;
         }
@@ -134,16 +137,20 @@ namespace YooAsset
         }
     }
 
+    public enum EOperationStatus { None, Succeed, Failed }
+
     public abstract class AsyncOperationBase
     {
         private readonly TaskCompletionSource _done = new TaskCompletionSource();
 
         public bool IsDone { get; private set; }
         public float Progress { get; internal set; }
+        public EOperationStatus Status { get; private set; }
         public Task Task => _done.Task;
 
-        internal void Finish()
+        internal void Finish(EOperationStatus status = EOperationStatus.Succeed)
         {
+            Status = status;
             IsDone = true;
             Progress = 1;
             OnFinished();
