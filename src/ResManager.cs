@@ -20,7 +20,7 @@ public class ResManager : SingletonMono<ResManager>
     private Dictionary<string, SceneOperationHandle> _sceneHandleDict = new Dictionary<string, SceneOperationHandle>();
     
     //自动释放的资源缓存
-    private Dictionary<string, AssetOperationHandle> _aotuReleaseDict = new Dictionary<string, AssetOperationHandle>();
+    private Dictionary<string, AssetOperationHandle> _autoReleaseDict = new Dictionary<string, AssetOperationHandle>();
     
     protected override void InternalInit()
     {
@@ -141,14 +141,14 @@ public class ResManager : SingletonMono<ResManager>
             // Auto-release loads are cached per path, so repeated requests share one handle until
             // ReleaseRes disposes it. The cache key ignores T, so a second request for the same
             // path with another type gets the first handle.
-            if (!_aotuReleaseDict.ContainsKey(path))
+            if (!_autoReleaseDict.ContainsKey(path))
             {
                 handler = _defaultPackage.LoadAssetAsync<T>(path) ;
-                _aotuReleaseDict.Add(path, handler);
+                _autoReleaseDict.Add(path, handler);
             }
             else
             {
-                handler = _aotuReleaseDict[path];
+                handler = _autoReleaseDict[path];
             }
 
             return handler;
@@ -165,14 +165,14 @@ public class ResManager : SingletonMono<ResManager>
         if (isAutoRelease)
         {
             AssetOperationHandle handler;
-            if (!_aotuReleaseDict.ContainsKey(path))
+            if (!_autoReleaseDict.ContainsKey(path))
             {
                 handler = _defaultPackage.LoadAssetSync<T>(path);
-                _aotuReleaseDict.Add(path, handler);
+                _autoReleaseDict.Add(path, handler);
             }
             else
             {
-                handler = _aotuReleaseDict[path];
+                handler = _autoReleaseDict[path];
             }
 
             return handler;
@@ -290,14 +290,14 @@ public class ResManager : SingletonMono<ResManager>
     /// <param name="path"></param>
     public void ReleaseRes(string path)
     {
-        if (!_aotuReleaseDict.ContainsKey(path))
+        if (!_autoReleaseDict.ContainsKey(path))
         {
             // Releasing an unknown path only logs; only auto-release handles can be released here.
             LLog.LogRed("尝试释放的资源不存在." + path); return;
         }
         
-        _aotuReleaseDict[path].Dispose();
-        _aotuReleaseDict.Remove(path);
+        _autoReleaseDict[path].Dispose();
+        _autoReleaseDict.Remove(path);
     }
 
     #endregion

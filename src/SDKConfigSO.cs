@@ -61,11 +61,11 @@ public class SDKConfigSO : ScriptableObject
             {
                 // Release mode uses downloadUrl; every other mode uses debugDownloadUrl, which is
                 // empty by default and then yields a host-less path.
-                return generalConfigURR;
+                return releaseGeneralConfigUrl;
             }
             else
             {
-                return debugGeneralConfigURR;
+                return debugGeneralConfigUrl;
             }
         }
     }
@@ -80,7 +80,7 @@ public class SDKConfigSO : ScriptableObject
         }
     }
 
-    private string generalConfigURR
+    private string releaseGeneralConfigUrl
     {
         get
         {
@@ -98,7 +98,7 @@ public class SDKConfigSO : ScriptableObject
         }
     }
 
-    private string debugGeneralConfigURR
+    private string debugGeneralConfigUrl
     {
         get
         {
@@ -126,12 +126,12 @@ public class SDKConfigSO : ScriptableObject
     
     private string OnlineConfigRelease()
     {
-        return "Release配置:" + generalConfigURR + "\n热更新配置:" + ReleaseHotUpdateUrl;
+        return "Release配置:" + releaseGeneralConfigUrl + "\n热更新配置:" + ReleaseHotUpdateUrl;
     }
     
     private string OnlineConfigDebug()
     {
-        return "Debug配置:" + debugGeneralConfigURR + "\n热更新配置:" + DebugHotUpdateUrl;
+        return "Debug配置:" + debugGeneralConfigUrl + "\n热更新配置:" + DebugHotUpdateUrl;
     }
     #endregion
     
