@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1 to 5: the boot scene as the example builds it.</summary>
+/// <summary>The boot scene as the example builds it.</summary>
 public class BootTests
 {
     private const string LuaMain = "main.lua: Lua started";

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 6 to 10: the package, asset and scene loads, Lua and gray UI.</summary>
+/// <summary>The package, asset and scene loads, Lua and gray UI.</summary>
 public class ResourceTests
 {
     [Theory]

@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using YooAsset;
 
-/// <summary>Jobs 11 to 13: the SDK settings, the Kuaishou bridge and deep links.</summary>
+/// <summary>The SDK settings, the Kuaishou bridge and deep links.</summary>
 public class SdkTests
 {
     [Fact]
